@@ -936,7 +936,7 @@ namespace NorviTo.Wrappers
 
 
         private delegate void pfnCallBack(ref XRay_CALLBACK pCallBackInfo, int nCallBackCount);
-        private delegate void pfnDeviceCallBack(int nEventId, byte[] pCallbackData, uint unSize);
+        private delegate void pfnDeviceCallBack(int nEventId, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] pCallbackData, uint unSize);
 
         private class Device
         {
