@@ -125,7 +125,7 @@ namespace NorviTo
                 WindowState = FormWindowState.Maximized;
             }
             
-            XrayWrapper = new Wrappers.BaeWrapper();
+            XrayWrapper = new Wrappers.e2vWrapper();
             AutoExposure.Logger = Program.Logger;
             XrayWrapper.Logger = Program.Logger;
 
@@ -883,7 +883,7 @@ namespace NorviTo
             {
                 // auto-accept delay has not elapsed, so show last capture time visually
                 var seconds = TimeSpan.FromSeconds(CaptureSettings.AutoAcceptDelay) - elapsed;
-                labelStatus.Text = string.Format(Properties.Resources.StringAutoAcceptCountdown, (int)Math.Ceiling(seconds.TotalSeconds));
+                labelStatus.Text = string.Format(Properties.Resources.StringAutoAcceptCountdown, (int)Math.Ceiling(seconds.TotalSeconds), CaptureSettings.AutoAcceptDelay);
                 panelStatus.BackColor = Color.Yellow;
                 buttonArmDisarm.Text = Properties.Resources.StringArm;
                 buttonArmDisarm.Enabled = true;
