@@ -52,13 +52,10 @@ namespace NorviTo.Tests
         [Fact]
         public void CaptureSavesAnInvertedTurnedBackupAndRearms()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            // Cable Right turns the image a quarter clockwise, so the white band is on top.
-            CaptureSettings.SensorOrientation = 1;
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
+                // Cable Right turns the image a quarter clockwise, so the white band is on top.
+                CaptureSettings.SensorOrientation = 1;
                 Capture(form, sensors);
 
                 var backup = Directory.GetFiles(Path.Combine(form.TransferFolder, "Capture")).Single();
@@ -74,11 +71,8 @@ namespace NorviTo.Tests
         [Fact]
         public void ThumbnailsSelectRemoveAndScroll()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 Capture(form, sensors);
                 Capture(form, sensors);
                 Capture(form, sensors);
@@ -103,16 +97,13 @@ namespace NorviTo.Tests
         [Fact]
         public void EnhanceShowsTheImageWithTheEnhancementSettings()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            CaptureSettings.ApplyGamma = true;
-            CaptureSettings.GammaAmount = 200;
-            CaptureSettings.ApplyPreSmoothing = true;
-            CaptureSettings.ApplySharpening = true;
-            CaptureSettings.ApplyPostSmoothing = true;
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
+                CaptureSettings.ApplyGamma = true;
+                CaptureSettings.GammaAmount = 200;
+                CaptureSettings.ApplyPreSmoothing = true;
+                CaptureSettings.ApplySharpening = true;
+                CaptureSettings.ApplyPostSmoothing = true;
                 Capture(form, sensors);
                 Find<CheckBox>(form, "checkBoxApplyEnhancement").Checked = true;
 
@@ -127,11 +118,8 @@ namespace NorviTo.Tests
         [Fact]
         public void RotateAndFlipTurnTheSelectedImage()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 Capture(form, sensors);
                 // White band: left, then right, then bottom, then top.
                 Find<Button>(form, "buttonFlip").PerformClick();
@@ -147,11 +135,8 @@ namespace NorviTo.Tests
         [Fact]
         public void TransferAndCloseListsEachImageAsPending()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 Capture(form, sensors);
                 Capture(form, sensors);
 
@@ -167,13 +152,10 @@ namespace NorviTo.Tests
         [Fact]
         public void AutoSendCountsDownThenTransfersAndArmDiscards()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            CaptureSettings.AutoAcceptXray = true;
-            CaptureSettings.AutoAcceptDelay = 5;
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
+                CaptureSettings.AutoAcceptXray = true;
+                CaptureSettings.AutoAcceptDelay = 5;
                 Expose(sensors);
                 WaitFor(() => Status(form) == "Accept 5/5", "the countdown");
                 Find<Button>(form, "buttonArmDisarm").PerformClick();
@@ -190,11 +172,8 @@ namespace NorviTo.Tests
         [Fact]
         public void SettingsAreSavedAndAutoSendIsRefusedWhileImagesWait()
         {
-            var sensors = Reset();
-            Plug(sensors);
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 Capture(form, sensors);
                 AnswerDialogs(
                     dialog =>
@@ -217,12 +196,9 @@ namespace NorviTo.Tests
         [Fact]
         public void AdvancedSensorSettingsAreUsedAtTheNextArm()
         {
-            var sensors = Reset();
-            Plug(sensors);
             var corrections = NewFolder();
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 AnswerDialogs(
                     dialog =>
                     {
@@ -247,12 +223,9 @@ namespace NorviTo.Tests
         [Fact]
         public void CloseAsksWhileImagesWaitAndKeepsTheWindowLayout()
         {
-            var sensors = Reset();
-            Plug(sensors);
             var bounds = new Rectangle(40, 30, 720, 520);
-            using (var form = ShowMainForm(NewFolder()))
+            using (var form = ShowArmedMainForm(out var sensors))
             {
-                WaitFor(() => Status(form) == "Trigger", "armed");
                 Capture(form, sensors);
                 Find<CheckBox>(form, "checkBoxApplyEnhancement").Checked = true;
                 form.Bounds = bounds;

@@ -111,6 +111,19 @@ namespace NorviTo.Tests
             }
         }
 
+        /// <summary>
+        /// Starts from default settings with one sensor plugged in, and shows the main window
+        /// once it has armed that sensor.
+        /// </summary>
+        public static MainForm ShowArmedMainForm(out string sensors)
+        {
+            sensors = Reset();
+            Plug(sensors);
+            var form = ShowMainForm(NewFolder());
+            WaitFor(() => Status(form) == "Trigger", "armed");
+            return form;
+        }
+
         public static T Find<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true).Single();
