@@ -234,10 +234,22 @@ static int snapshot(void *h, Device *out)
     return d ? 1 : fail(XRAY_ERR_INVALID_HANDLE);
 }
 
+/* the image size by type, halved when binning */
+static void image_size(const Device *d, uint16_t *w, uint16_t *h)
+{
+    *w = d->model == 600 ? 1050 : 1368;
+    *h = d->model == 600 ? 1580 : 1896;
+    if (d->binning) {
+        *w /= 2;
+        *h /= 2;
+    }
+}
+
 static size_t pixel_count(const Device *d)
 {
-    size_t w = d->model == 600 ? 1050 : 1368, h = d->model == 600 ? 1580 : 1896;
-    return d->binning ? (w / 2) * (h / 2) : w * h;
+    uint16_t w, h;
+    image_size(d, &w, &h);
+    return (size_t)w * h;
 }
 
 /* reads a file of exactly n 16-bit little-endian pixels into a new array */
@@ -353,12 +365,7 @@ EXPORT int XRay_GetSensorInfo(void *h, XRay_SENSOR_INFO *info)
         return fail(XRAY_ERR_USB_DEVICE_NOT_CONNECTED);
     XRay_SENSOR_INFO s;
     memset(&s, 0, sizeof s);
-    s.usWidth = d.model == 600 ? 1050 : 1368;
-    s.usHeight = d.model == 600 ? 1580 : 1896;
-    if (d.binning) {
-        s.usWidth /= 2;
-        s.usHeight /= 2;
-    }
+    image_size(&d, &s.usWidth, &s.usHeight);
     for (int i = 0; i < 4; i++)
         s.pcSerialNumber[i] = (unsigned char)(d.serial >> (24 - 8 * i));
     memcpy(s.pcID, d.model == 600 ? "D600" : "D900", 4);
