@@ -717,6 +717,10 @@ namespace NorviTo
 
         private void panelThumbnails_Paint(object sender, PaintEventArgs e)
         {
+            // new pass, so clear out the rect caches; with no images, none are left to hit
+            ThumbRectCache.Clear();
+            CloseRectCache.Clear();
+
             if (CapturedImages.Count == 0)
             {
                 // allows the scroll bar to hide if there's no images
@@ -725,10 +729,6 @@ namespace NorviTo
             }
 
             PaintUtility.SetHighQualityPaint(e.Graphics);
-
-            // new pass, so clear out the rect caches
-            ThumbRectCache.Clear();
-            CloseRectCache.Clear();
 
             // Height of all thumbnails minus the visible height. For example, 3 images give 3 *
             // (195 + 4) = 597, and with a client height of 465 the scroll range is 132.

@@ -449,11 +449,16 @@ namespace NorviTo.Wrappers
                 var result = XRay_OpenDevice(Devices[deviceId].Name, ref handle);
                 CheckXrayReturn(result, nameof(XRay_OpenDevice));
 
-                result = XRay_GetSensorInfo(handle, ref sensorInfo);
-                CheckXrayReturn(result, nameof(XRay_GetSensorInfo));
-
-                result = XRay_CloseDevice(handle);
-                CheckXrayReturn(result, nameof(XRay_CloseDevice));
+                try
+                {
+                    result = XRay_GetSensorInfo(handle, ref sensorInfo);
+                    CheckXrayReturn(result, nameof(XRay_GetSensorInfo));
+                }
+                finally
+                {
+                    result = XRay_CloseDevice(handle);
+                    CheckXrayReturn(result, nameof(XRay_CloseDevice));
+                }
             }
 
             return sensorInfo;

@@ -92,6 +92,17 @@ namespace NorviTo.Tests
                 Grey(files[1], 0, 0, out size);
                 Assert.Equal(new Size(525, 790), size);
             }
+
+            using (var form = ShowArmedMainForm(out var sensors))
+            {
+                Capture(form, sensors);
+                var thumbnails = Find<Panel>(form, "panelThumbnails");
+                AnswerDialogs(Answer(DialogResult.Yes));
+                Click(thumbnails, 170, 12);
+                // Where the removed thumbnail was drawn, a click selects nothing.
+                Click(thumbnails, 90, 100);
+                Assert.False(Find<Button>(form, "buttonTransferClose").Enabled);
+            }
         }
 
         [Fact]
