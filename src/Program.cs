@@ -50,13 +50,13 @@ namespace NorviTo
 
             // Using a mutex to check if only one instance of the application is running.
             // When an instance is already running, another instance should not be started.
-            var applicationmutextId = "GEM Capture Mutex";
+            var applicationMutexId = "GEM Capture Mutex";
             var defaultLocalFilePath = "GEM Xray Capture";
             // The named mutex is held for the whole message loop. A second copy finds it taken and
             // leaves Main without showing anything. Disposal at the end of the using releases it.
-            using (var applicationmutex = new Mutex(true, applicationmutextId, out bool canCreateNewmutext))
+            using (var applicationMutex = new Mutex(true, applicationMutexId, out bool canCreateNewMutex))
             {
-                if (canCreateNewmutext)
+                if (canCreateNewMutex)
                 {
                     // C:\Users\{username}\Documents\GEM Xray Capture
                     var localFilePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), defaultLocalFilePath);
