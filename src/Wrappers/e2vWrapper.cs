@@ -159,7 +159,7 @@ namespace NorviTo.Wrappers
                 {
                     var param = new XRay_PARAM_DEMONIAC_600
                     {
-                        nAutoRearm = (int)XRAY_USB_NORMAL,
+                        nAutoRearm = XRAY_USB_NORMAL,
                         nBiningMode = CaptureSettings.BinnedCapture ? 1 : 0,
                         nChainOffsetSelection = 0,
                         nGain = CaptureSettings.SensorGain,
@@ -176,7 +176,7 @@ namespace NorviTo.Wrappers
                 {
                     var param = new XRay_PARAM_DEMONIAC_900
                     {
-                        nAutoRearm = (int)XRAY_USB_NORMAL,
+                        nAutoRearm = XRAY_USB_NORMAL,
                         nBiningMode = CaptureSettings.BinnedCapture ? 1 : 0,
                         nChainOffsetSelection = 0,
                         nGain = CaptureSettings.SensorGain,
@@ -230,7 +230,7 @@ namespace NorviTo.Wrappers
                 }
             }
 
-            result = XRay_ArmDevice(device.Handle, (int)XRAY_USB_NORMAL);
+            result = XRay_ArmDevice(device.Handle, XRAY_USB_NORMAL);
             CheckXrayReturn(result, nameof(XRay_ArmDevice));
 
             XrayReady?.Invoke(this, EventArgs.Empty);
