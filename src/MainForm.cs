@@ -168,7 +168,7 @@ namespace NorviTo
         }
 
         #endregion
-        #region GxWrapper
+        #region XrayWrapper Events
 
         private void XrayWrapper_PlugIn(object sender, EventArgs e)
         {
@@ -464,13 +464,9 @@ namespace NorviTo
                 Program.Logger.LogWarning("Stranded images were detected and transferred.");
                 foreach (var strandedImage in strandedImages)
                 {
-                    var fileRoot = Path.GetFileNameWithoutExtension(strandedImage);
-                    var keyName = fileRoot;
-                    var keyValue = TransferValue;
-
                     // The key is the file name without its extension, the same form TransferImages
                     // uses, so the files are listed as if this session had transferred them.
-                    CaptureSettings.WritePrivateProfileString("Transfers", keyName, keyValue, Path.Combine(TransferFolder, "Transfers.ini"));
+                    CaptureSettings.WritePrivateProfileString("Transfers", Path.GetFileNameWithoutExtension(strandedImage), TransferValue, Path.Combine(TransferFolder, "Transfers.ini"));
                 }
 
                 // Status is still UnInitialized here, so ExitXray during closing does nothing.
